@@ -9,8 +9,8 @@ namespace UnityEngine
 {
     public static class Engine
     {
-        /// <summary>The fixed length of a frame, in seconds.</summary>
-        public const float FrameTime = 0.02f;
+        /// <summary>The fixed length of a frame, in seconds: a power-of-two fraction, so that times add up exactly.</summary>
+        public const float FrameTime = 1f / 64;
 
         /// <summary>Every object made since the last scene load, scene objects and prefabs alike, in creation order.</summary>
         internal static readonly List<GameObject> objects = new List<GameObject>();
@@ -38,9 +38,11 @@ namespace UnityEngine
         /// <summary>A prefab: an object kept out of the scene until it is instantiated.</summary>
         public static GameObject Prefab(string name, params Type[] components)
         {
-            var prefab = new GameObject(name);
+            bool wasLoading = loading;
+            loading = true;
+            var prefab = new GameObject(name, components);
+            loading = wasLoading;
             prefab.isPrefab = true;
-            foreach (Type t in components) prefab.AddComponent(t);
             return prefab;
         }
 

@@ -186,7 +186,7 @@ namespace UnityEngine.EventSystems
         }
 
         /// <summary>True while the host has the pointer on a UI object.</summary>
-        public bool IsPointerOverGameObject() => pointed;
+        public bool IsPointerOverGameObject() => pointed && pointed.activeInHierarchy;
 
         /// <summary>Host side: the pointer leaves the object it was on and enters target (or nothing), telling them and their parents.</summary>
         public void SetPointer(GameObject target)
