@@ -80,15 +80,14 @@ public abstract class Character : MonoBehaviour
 
     public void Update()
     {
-        // A lava death re-runs kill and the trigger every frame while the flag stays set, since
-        // isDeathFinished is not checked on this branch.
-        if(isDyingFromLava)
+        // A lava death runs once, like the death below, with its own animation.
+        if(isDyingFromLava && !isDeathFinished)
         {
             this.kill();
 
             isDeathFinished = true;
 
-            playDeathAnimation();
+            playLavaDeathAnimation();
         }
         else if (health <= 0 && !isDeathFinished)
         {

@@ -199,7 +199,7 @@ public abstract class EnemyCharacter : Character
 
     /// <summary>
     /// Picks the valid target with the lowest health that has a reachable cell in range. Health
-    /// ties go to the later character in the array. canAttack is set once any target gets a path.
+    /// ties go to the shorter path. canAttack is set once any target gets a path.
     /// </summary>
     public void findAbilityOnLowestHealthCharacter(Character[] characters, Ability ability, out bool canAttack, out List<Vector2> path, out Character targetCharacter) {
         canAttack = false;
@@ -236,9 +236,9 @@ public abstract class EnemyCharacter : Character
                         List<Vector2> p = MovementController.findShortestPath(posInGrid, possCell, grid, max_movement);
 
                         if (p != null) {
-                            if (path == null || p.Count < path.Count) {
-                                // Replace the current choice only if the new path is shorter than
-                                // the stored one.
+                            if (path == null || c.health < targetCharacter.health || p.Count < path.Count) {
+                                // Replace the current choice when the new target is weaker, or as
+                                // strong and nearer.
                                 if (targetCharacter == null || c.health < targetCharacter.health || p.Count < path.Count) {
                                     targetCharacter = c;
                                     path = p;

@@ -2,8 +2,8 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// Summoning foe with 6 health. Its Update repeats the base state machine after calling
-/// base.Update.
+/// Summoning foe with 6 health. Its Update runs Character's per-frame work, then its own copy of
+/// the turn state machine.
 /// </summary>
 public class PlagueDoctorCharacter : EnemyCharacter
 {
@@ -45,8 +45,8 @@ public class PlagueDoctorCharacter : EnemyCharacter
     // Update is called once per frame
     public override void Update()
     {
-        // Runs the base turn logic first, then the same state machine again in the same frame.
-        base.Update();
+        // Character's Update, not EnemyCharacter's, so the state machine runs once a frame.
+        ((Character)this).Update();
 
         if (isMyTurn && actionInitiated && !LevelManager.turnLock) {
             timer = 0.0f;
