@@ -203,11 +203,14 @@ namespace UnityEngine
             }
 
             stateTime += deltaTime;
-            if (stateTime >= current.length - 1e-4f)
+            if (stateTime < current.length) return;
+            if (current.whileAboveZero == null)
             {
-                if (current.whileAboveZero != null) Enter(current);
-                else Enter(idle);
+                Enter(idle);
+                return;
             }
+            stateTime = 0f;
+            SendEvents(current);
         }
 
         float Float(string name) => floats.TryGetValue(name, out float v) ? v : 0f;
@@ -223,6 +226,11 @@ namespace UnityEngine
             stateTime = 0f;
             if (state.name == runtimeAnimatorController.defaultState) return;
             Engine.log.Add($"{gameObject.name} animation: {state.name}");
+            SendEvents(state);
+        }
+
+        void SendEvents(AnimatorState state)
+        {
             foreach (string method in state.events)
             {
                 foreach (Component c in gameObject.components.ToArray()) Engine.Send(c, method);
