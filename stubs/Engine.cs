@@ -211,11 +211,7 @@ namespace UnityEngine
     {
     }
 
-    public class YieldInstruction
-    {
-    }
-
-    public class WaitForSeconds : YieldInstruction
+    public class WaitForSeconds
     {
         public WaitForSeconds(float seconds) { }
     }
