@@ -4,7 +4,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>The four gaps and faults of issue 4, each through the example's level.</summary>
-public class FixTests
+public class FixTests : GameTest
 {
     [Fact]
     public void PlagueDoctorPlaysItsSummonSoundWhenTheSummonAnimationEnds()

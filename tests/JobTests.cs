@@ -5,7 +5,7 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>One test for each job of the game, played through the example's scenes as a player would.</summary>
-public class JobTests
+public class JobTests : GameTest
 {
     static GameObject Shown(string name) => Engine.SceneObjects().Find(g => g.name == name);
 
@@ -166,6 +166,9 @@ public class JobTests
         Assert.Same(warrior, Play.Grid.characterGrid[3][4]);
         Assert.False(Play.Grid.occupiedCells[2][2]);
         Assert.Equal(7, warrior.movementController.movement_remaining);
+
+        host.Run("press End Turn");
+        Assert.Equal(10, warrior.movementController.movement_remaining);
     }
 
     [Fact]

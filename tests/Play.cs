@@ -8,6 +8,12 @@ using Xunit;
 // The engine stand-in is one global world, so tests run one at a time.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
+/// <summary>After each test: the game's scripts threw nothing that the engine logged and went past.</summary>
+public abstract class GameTest : IDisposable
+{
+    public void Dispose() => Assert.Empty(Engine.errors);
+}
+
 /// <summary>Starts a scene of the example as a fresh run of the game would, and finds what it holds.</summary>
 static class Play
 {
