@@ -124,17 +124,7 @@ public class Host
         Input.SetMouseButton(0, true);
         Engine.Step();
         Input.SetMouseButton(0, false);
-        if (button.activeInHierarchy)
-        {
-            try
-            {
-                button.GetComponent<Button>().onClick.Invoke();
-            }
-            catch (Exception e)
-            {
-                Engine.errors.Add($"{name} onClick: {e.GetType().Name}: {e.Message}");
-            }
-        }
+        if (button.activeInHierarchy) Engine.Guard(button.GetComponent<Button>().onClick.Invoke, $"{name} onClick");
         Engine.Step();
     }
 

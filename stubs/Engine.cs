@@ -175,7 +175,7 @@ namespace UnityEngine
         }
 
         /// <summary>Runs script code; an exception is logged and the game goes on.</summary>
-        internal static void Guard(Action call, string where)
+        public static void Guard(Action call, string where)
         {
             try
             {
