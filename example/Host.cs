@@ -51,8 +51,8 @@ public class Host
         switch (words[0].ToLowerInvariant())
         {
             case "click" when rest == "off": Click(OffBoard()); break;
-            case "click" when Cell(words, out Vector3 cell): Click(cell); break;
-            case "hover" when Cell(words, out Vector3 cell): Point(null); Input.mousePosition = cell; Engine.Step(); break;
+            case "click": if (Cell(words, out Vector3 cell)) Click(cell); break;
+            case "hover": if (Cell(words, out Vector3 hovered)) { Point(null); Input.mousePosition = hovered; Engine.Step(); } break;
             case "press": Press(rest); break;
             case "point": if (Find(rest, o => o.transform is RectTransform) is GameObject ui) { Point(ui); Engine.Step(); } break;
             case "leave": Point(null); Engine.Step(); break;
