@@ -239,7 +239,7 @@ public static class Scenes
         {
             Button button = MakeButton("Ability " + i, level.abilityButtonsParent.transform, null);
             button.gameObject.AddComponent<HandleClick>();
-            Text("Label", button.transform, "Ability " + i).gameObject.AddComponent<MouseHoverHandler>();
+            Text("Label " + i, button.transform, "Ability " + i).gameObject.AddComponent<MouseHoverHandler>();
             GameObject description = Make("Description", button.transform, typeof(RectTransform));
             description.SetActive(false);
             Text("Description Text", description.transform, "").gameObject.AddComponent<AbilityDescriptionController>();

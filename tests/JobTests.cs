@@ -114,15 +114,14 @@ public class JobTests : GameTest
         Assert.Null(Shown("Ability 4"));
         Assert.Equal(("Unlimited charges", "Charges left: 1", "Ready"), (Text("Charges 1"), Text("Charges 2"), Text("Cooldown 2")));
 
-        host.Run("point Label");
-        Assert.Equal("Melee\n-Damage: 1\n-Range: 1\n-Unlimited uses\n-No cooldown", Text("Description Text"));
-        host.Run("leave");
-        Assert.Null(Shown("Description Text"));
-
         Play.Find<KnightCharacter>().health = 0;
         host.Run("press End Turn");
         Engine.Step();
         Assert.Equal("Wizard's Turn", Text("Turn Message"));
+        host.Run("point Label 3");
+        Assert.Equal("Fireball\n-Damage: 2\n-Range: 6\n-Unlimited uses\n-Goes on cooldown for 1 turn\n", Text("Description Text"));
+        host.Run("leave");
+        Assert.Null(Shown("Description Text"));
         host.Run("press End Turn");
         Engine.Step();
         Assert.Equal("Thief's Turn", Text("Turn Message"));

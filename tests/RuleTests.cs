@@ -196,7 +196,7 @@ public class RuleTests : GameTest
         ThiefCharacter thief = Play.Find<ThiefCharacter>();
 
         // Pointing at the first ability's label opens its description.
-        host.Run("point Label");
+        host.Run("point Label 1");
         AbilityDescriptionController description = Play.Find<AbilityDescriptionController>();
 
         string Shown(Ability ability)
