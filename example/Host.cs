@@ -33,13 +33,17 @@ public class Host
 
     Host(TextWriter output) { this.output = output; }
 
-    /// <summary>Registers the build's scenes and loads one, the main menu unless told otherwise.</summary>
+    /// <summary>
+    /// Registers the build's scenes, loads one, the main menu unless told otherwise, and runs its
+    /// first frame: as in the engine, Awake and Start run before the screen is first drawn.
+    /// </summary>
     public static Host Start(TextWriter output, int scene = 0)
     {
         Scenes.Register();
         Engine.log.Clear();
         Engine.errors.Clear();
         Engine.LoadScene(scene);
+        Engine.Step();
         return new Host(output);
     }
 

@@ -2,13 +2,10 @@
 // standard input, each echoed before what it printed.
 using System;
 using System.Text;
-using UnityEngine;
 
 Console.OutputEncoding = Encoding.UTF8;
 Host host = Host.Start(Console.Out);
 Console.WriteLine("Commands: " + Host.Commands);
-// As in the engine, Awake and Start run in the first frame, before the screen is first drawn.
-Engine.Step();
 host.Run("show");
 string line;
 while ((line = Console.ReadLine()) != null)

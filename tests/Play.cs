@@ -24,9 +24,7 @@ static class Play
     {
         LevelManager.turnLock = false;
         GameController.warriorName = GameController.knightName = GameController.wizardName = GameController.thiefName = null;
-        Host host = Host.Start(TextWriter.Null, scene);
-        Engine.Step();
-        return host;
+        return Host.Start(TextWriter.Null, scene);
     }
 
     public static List<T> All<T>() => Engine.SceneObjects().Select(g => g.GetComponent<T>()).Where(c => c != null).ToList();
