@@ -68,21 +68,21 @@ public class GridThing : MonoBehaviour
             }
         }
 
-        // Drawing N cells needs N+1 divider lines. Each line spans map_width along z and is
-        // centred at map_width/2.
-        for (int i = 0; i < num_cells_long + 1; i++)
-        {
-            GameObject line = Instantiate(grid_divider);
-            line.transform.position = new Vector3(i * cell_size, 0, map_width / 2);
-            line.transform.localScale = new Vector3(.05f, .5f, map_width);
-
-        }
-
+        // Drawing N cells needs N+1 divider lines. Each line at a fixed x spans map_length along z
+        // and is centred at map_length/2.
         for (int i = 0; i < num_cells_wide + 1; i++)
         {
             GameObject line = Instantiate(grid_divider);
-            line.transform.position = new Vector3(map_length / 2, 0, i * cell_size);
-            line.transform.localScale = new Vector3(map_length, .5f, .05f);
+            line.transform.position = new Vector3(i * cell_size, 0, map_length / 2);
+            line.transform.localScale = new Vector3(.05f, .5f, map_length);
+
+        }
+
+        for (int i = 0; i < num_cells_long + 1; i++)
+        {
+            GameObject line = Instantiate(grid_divider);
+            line.transform.position = new Vector3(map_width / 2, 0, i * cell_size);
+            line.transform.localScale = new Vector3(map_width, .5f, .05f);
         }
     }
 

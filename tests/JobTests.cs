@@ -99,6 +99,12 @@ public class JobTests : GameTest
             Assert.True(grid.isThisCellOccupied(cell));
             Assert.Equal(Scenes.Lava.Contains(cell), grid.isCellOccupiedByLava(cell));
         }
+
+        // A map 20 wide (x) and 12 long (z): 11 lines across x span the length, 7 across z span the width.
+        grid.Initialize(20, 12, 2);
+        var lines = Engine.SceneObjects().Where(g => g.name == "Divider").Skip(22).Select(g => g.transform).ToList();
+        Assert.Equal(Enumerable.Range(0, 11).Select(i => new Vector3(2 * i, 0, 6)), lines.Where(l => l.localScale.z == 12).Select(l => l.position));
+        Assert.Equal(Enumerable.Range(0, 7).Select(i => new Vector3(10, 0, 2 * i)), lines.Where(l => l.localScale.x == 20).Select(l => l.position));
     }
 
     [Fact]
