@@ -18,7 +18,8 @@ public class HighlightPath : MonoBehaviour
 
     private MovementController movementController;
 
-    private Vector2 fin;
+    // No cell yet, so the first hover counts as a change, whichever cell it is.
+    private Vector2 fin = new Vector2(-1, -1);
     void Start()
     {
         movementController = gameObject.GetComponent<MovementController>();
@@ -74,6 +75,8 @@ public class HighlightPath : MonoBehaviour
         else if(oldIndicatorsNeedClearing)
         {
             clearIndicators();
+            // Forget the hovered cell, so the preview is drawn again when it resumes.
+            fin = new Vector2(-1, -1);
 
             oldIndicatorsNeedClearing = false;
         }
