@@ -27,6 +27,8 @@ public class FireballAbility : Ability
     public FireballAbility(Character character, int damage, int range, int cooldown, int maxUses) : base(character, damage, 0, range, cooldown, maxUses, "Fireball", "Fireball", "FireballTrigger", canTargetEnemies:true) {
         this.fireballPrefab = character.levelManager.fireballPrefab;
         this.grid = GameObject.FindGameObjectWithTag("Environment").GetComponent<GridThing>();
+        this.activeSprite = character.levelManager.activeFireballSprite;
+        this.inactiveSprite = character.levelManager.inactiveFireballSprite;
     }
 
     /// <summary>
