@@ -403,10 +403,9 @@ public class LevelManager : MonoBehaviour
                 }
 
             }
-            else
+            else if (!uiWinScreen.activeSelf && !uiLoseScreen.activeSelf)
             {
-                // These run every frame once the game is over, so the screens and the lose-scene
-                // load repeat.
+                // Runs once the game is over; the screen it shows keeps it from running again.
                 if (winning_team == PLAYER_TEAM_ID)
                 {
                     showWinScreen();
