@@ -429,7 +429,7 @@ public class LevelManager : MonoBehaviour
         int ability_button_index = 0;
         // Shows one button per ability, up to the number of UI slots. Ability buttons are only
         // shown on player-team turns.
-        while ((current_player < characterObjects.Length) && (current_player < characters.Length) && ability_button_index < abilityButtonsParent.transform.childCount && ability_button_index < characterObjects[current_player].GetComponent<AbilityController>().abilities.Length && characters[current_player].teamID == 1)
+        while ((current_player < characterObjects.Length) && (current_player < characters.Length) && ability_button_index < abilityButtonsParent.transform.childCount && ability_button_index < characterObjects[current_player].GetComponent<AbilityController>().abilities.Length && characters[current_player].teamID == PLAYER_TEAM_ID)
         {
             Ability ab = characterObjects[current_player].GetComponent<AbilityController>().abilities[ability_button_index];
 
