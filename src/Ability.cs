@@ -161,20 +161,20 @@ public class Ability {
   }
 
   public virtual bool canUseAbility(Vector2 selectedCell, GridThing grid, Character targetCharacter) {
-    int selectedCellI = (int)selectedCell[0];
-    int selectedCellT = (int)selectedCell[1];
+    int selectedCellX = (int)selectedCell[0];
+    int selectedCellY = (int)selectedCell[1];
 
     // Range is Euclidean distance in cells, so range 1 excludes diagonals (distance √2 ≈ 1.41).
     if (Vector2.Distance(selectedCell, this.character.posInGrid) > this.range) { return false;} // selectedCell must be within range
 
     // An empty cell passes only when canTargetEmpty is set. An occupied cell with no character in
     // it always fails here.
-    if (!grid.occupiedCells[selectedCellI][selectedCellT]) {
+    if (!grid.occupiedCells[selectedCellX][selectedCellY]) {
         // selected cell is unoccupied
         if (this.canTargetEmpty) {return true;} // selected cell is empty, and ability can target empty cells
-    } else if (grid.characterGrid[selectedCellI][selectedCellT] != null && isValidTarget(grid.characterGrid[selectedCellI][selectedCellT]) && !isPathToTargetObstructed(grid.gridIndexToWorldPosition(character.posInGrid, Vector3.zero), grid.gridIndexToWorldPosition(grid.characterGrid[selectedCellI][selectedCellT].posInGrid, Vector3.zero), grid)) {
+    } else if (grid.characterGrid[selectedCellX][selectedCellY] != null && isValidTarget(grid.characterGrid[selectedCellX][selectedCellY]) && !isPathToTargetObstructed(grid.gridIndexToWorldPosition(character.posInGrid, Vector3.zero), grid.gridIndexToWorldPosition(grid.characterGrid[selectedCellX][selectedCellY].posInGrid, Vector3.zero), grid)) {
         // selected cell has a character in it, that can be targeted by ability
-        targetCharacter = grid.characterGrid[selectedCellI][selectedCellT];
+        targetCharacter = grid.characterGrid[selectedCellX][selectedCellY];
         return true;
     }
     return false;

@@ -9,7 +9,7 @@ public class FireballMovement : MonoBehaviour
     public float speed = 1f;
     public float startingSpeed = 0.1f;
     public float max_speed;
-    protected float x;
+    protected float secondsSinceLaunch;
     private Vector3 targetInGrid; 
     private Vector3 targetInWorldspace;
     private GridThing grid;
@@ -55,10 +55,10 @@ public class FireballMovement : MonoBehaviour
     
     private float getSpeed() {
 
-      this.x += Time.deltaTime;
+      this.secondsSinceLaunch += Time.deltaTime;
 
       // Speed is 2 raised to the seconds since launch, capped at 20. That gives 1 at launch, 2
       // after one second, 16 after four, and the cap from about 4.32 seconds.
-      return Mathf.Min(Mathf.Pow(2, this.x), max_speed);
+      return Mathf.Min(Mathf.Pow(2, this.secondsSinceLaunch), max_speed);
     }
 }

@@ -36,21 +36,21 @@ public class HeartsCanvasController : MonoBehaviour
         isFilled = new bool[numberOfHearts];
         hearts = new GameObject[numberOfHearts];
 
-        float xStart = canvasWidth / heartSpacingFactor;
+        float heartSpacing = canvasWidth / heartSpacingFactor;
         // For an odd count, say 3 with gap g, this starts at -1*g, giving positions -g, 0 and g.
-        float startingPoint = -1.0f * (heartCount / 2) * xStart;
+        float startingPoint = -1.0f * (heartCount / 2) * heartSpacing;
 
         if (heartCount % 2 == 0)
         {
             // For an even count, say 4, this starts at -1.5g, which keeps the row centred.
-            startingPoint = -1.0f * ((heartCount - 1) * xStart) / 2;
+            startingPoint = -1.0f * ((heartCount - 1) * heartSpacing) / 2;
         }
 
         for (int i = 0; i < heartCount; i++)
         {
             isFilled[i] = true;
             hearts[i] = Instantiate(HeartPrefab, transform);
-            hearts[i].GetComponent<RectTransform>().anchoredPosition = new Vector2(startingPoint + i*xStart, 0);
+            hearts[i].GetComponent<RectTransform>().anchoredPosition = new Vector2(startingPoint + i*heartSpacing, 0);
         }
 
     }

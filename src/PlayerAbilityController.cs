@@ -39,14 +39,14 @@ public class PlayerAbilityController : AbilityController
         {
             // rotation
             // saving the direction to look to in a variable
-            Quaternion rotch = Quaternion.identity;
+            Quaternion newRotation = Quaternion.identity;
             bool ignoreAnimation = false;
 
             // Abilities used on oneself skip rotation and animate straight away.
             if (targetCharacter != character)
             {
-                rotch = Quaternion.LookRotation(grid.gridIndexToWorldPosition(targetCell, transform.position) - transform.position);
-                transform.rotation = Quaternion.Slerp(transform.rotation, rotch, rotationSpeed * Time.deltaTime);
+                newRotation = Quaternion.LookRotation(grid.gridIndexToWorldPosition(targetCell, transform.position) - transform.position);
+                transform.rotation = Quaternion.Slerp(transform.rotation, newRotation, rotationSpeed * Time.deltaTime);
             } else {
                 ignoreAnimation = true;
             }
@@ -54,7 +54,7 @@ public class PlayerAbilityController : AbilityController
 
             // The trigger fires only once the facing is within 0.1 degrees of the target
             // direction.
-            if (ignoreAnimation || Quaternion.Angle(transform.rotation, rotch) < 0.1f)
+            if (ignoreAnimation || Quaternion.Angle(transform.rotation, newRotation) < 0.1f)
             {
                 GetComponent<Animator>().SetTrigger(selectedAbility.animationTriggerName);
 
