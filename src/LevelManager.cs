@@ -308,12 +308,11 @@ public class LevelManager : MonoBehaviour
                     
                     if (canPlace)//current cell is open and no adjacent cells are occupied by characters
                     {
-                        Vector2 spawnLoc = currentCell;
                         // This writes into the existing arrays, so they must already be large
                         // enough for characterIndex.
                         characterObjects[characterIndex] = obj;
                         this.characters[characterIndex++] = obj.GetComponent<Character>();
-                        obj.GetComponent<Character>().Initialize(this, teamID, grid, spawnLoc);
+                        obj.GetComponent<Character>().Initialize(this, teamID, grid, currentCell);
                         grid.placeCharacter(obj.GetComponent<Character>());
                         foundPlacement = true;
                         break;

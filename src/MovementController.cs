@@ -454,11 +454,9 @@ public class MovementController : MonoBehaviour
             {
                 isAHit = true;
 
-                Vector3 destVector = hit.point;
-
                 // Converts the world hit point to a cell index by flooring with cell_size. This
                 // assumes the grid origin is at world zero.
-                return new Vector2(Mathf.Floor(destVector.x / (grid.cell_size)), Mathf.Floor(destVector.z / (grid.cell_size)));
+                return new Vector2(Mathf.Floor(hit.point.x / (grid.cell_size)), Mathf.Floor(hit.point.z / (grid.cell_size)));
 
             }
 
