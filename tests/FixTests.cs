@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The four gaps and faults of issue 4, each through the example's level.</summary>
+/// <summary>Mended faults of the foes: the summon sound, the lava death, the plague doctor's walk and the choice of target, each through the example's level.</summary>
 public class FixTests : GameTest
 {
     [Fact]
